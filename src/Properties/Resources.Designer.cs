@@ -1,0 +1,48 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
+using System.Resources;
+
+namespace SCCM_Client_Injector.Properties
+{
+    [DebuggerNonUserCode, GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    internal class Resources
+    {
+        private static ResourceManager resourceMan;
+
+        private static CultureInfo resourceCulture;
+
+        internal Resources()
+        {
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static ResourceManager ResourceManager
+        {
+            get
+            {
+                if (object.ReferenceEquals(Resources.resourceMan, null))
+                {
+                    ResourceManager resourceManager = new ResourceManager("SCCM_Client_Injector.Properties.Resources", typeof(Resources).Assembly);
+                    Resources.resourceMan = resourceManager;
+                }
+                return Resources.resourceMan;
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static CultureInfo Culture
+        {
+            get
+            {
+                return Resources.resourceCulture;
+            }
+            set
+            {
+                Resources.resourceCulture = value;
+            }
+        }
+    }
+}
