@@ -613,7 +613,7 @@ namespace SCCM_Client_Injector
             // The highlight is removed first so no row still looks chosen after its mark is
             // cleared.
             checkListBoxCollections.ClearSelected();
-            IEnumerator ienum = checkListBoxCollections.CheckedIndices.GetEnumerator();
+            IEnumerator ienum = new ArrayList(checkListBoxCollections.CheckedIndices).GetEnumerator();
 
             while (ienum.MoveNext())
             {
@@ -816,7 +816,7 @@ namespace SCCM_Client_Injector
         {
             // Same steps as the first Uncheck button, applied to the membership list.
             checkedListBoxCollectionsMembership.ClearSelected();
-            IEnumerator ienum = checkedListBoxCollectionsMembership.CheckedIndices.GetEnumerator();
+            IEnumerator ienum = new ArrayList(checkedListBoxCollectionsMembership.CheckedIndices).GetEnumerator();
 
             while (ienum.MoveNext())
             {
