@@ -26,14 +26,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
 
         internal XDocument Site { get; private set; }
 
-        public bool Connect(string server)
+        public void Connect(string server)
         {
             string sites = Environment.GetEnvironmentVariable("SCCM_SITES");
             siteFile = sites == null ? null : Path.Combine(sites, server + ".xml");
             if (siteFile == null || !File.Exists(siteFile))
                 throw new SmsException("The site server " + server + " cannot be reached.");
             Site = XDocument.Load(siteFile);
-            return true;
         }
 
         public IResultObject GetInstance(string objectPath)
