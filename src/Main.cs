@@ -55,8 +55,8 @@ namespace SCCM_Client_Injector
         private Button buttonUncheckCollections2;
 
         /// <summary>
-        /// Stays null until Connect succeeds. It is replaced on each Connect click, and the
-        /// previous connection is not disposed here.
+        /// Stays null until Connect succeeds. Each Connect click disposes the previous connection
+        /// before it is replaced, and the form disposes the last one.
         /// </summary>
         private WqlConnectionManager WMIConnection;
 
@@ -65,6 +65,10 @@ namespace SCCM_Client_Injector
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
+            }
+            if (disposing && (this.WMIConnection != null))
+            {
+                this.WMIConnection.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -502,6 +506,7 @@ namespace SCCM_Client_Injector
             // box.
             Microsoft.Win32.RegistryKey toolsKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\SCCM Toolbox\\SCCM Client Injector");
             computer = (string)toolsKey.GetValue("Server");
+            toolsKey.Close();
             textBoxSiteServer.Text = computer;
         }
 
@@ -534,10 +539,15 @@ namespace SCCM_Client_Injector
            
             Microsoft.Win32.RegistryKey toolsKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\SCCM Toolbox\\SCCM Client Injector");
             toolsKey.SetValue("Server", computer);
+            toolsKey.Close();
        
             WMIConnect wmiConnect = new WMIConnect();
             // userName and password are never assigned in this form, so they are always empty
             // strings here.
+            if (WMIConnection != null)
+            {
+                WMIConnection.Dispose();
+            }
             WMIConnection = wmiConnect.Connect(computer, userName, password);
 
             // A null result means the connection failed. All action buttons then keep their

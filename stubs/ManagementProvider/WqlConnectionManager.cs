@@ -11,9 +11,9 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
     /// <summary>
     /// A connection to a site kept in the file &lt;server&gt;.xml of the folder that SCCM_SITES
     /// names. Every change is written back to the file at once; membership changes only when a
-    /// collection is refreshed.
+    /// collection is refreshed. Dispose lets go of the loaded site.
     /// </summary>
-    public class WqlConnectionManager
+    public class WqlConnectionManager : IDisposable
     {
         private string siteFile;
 
@@ -33,6 +33,11 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             if (siteFile == null || !File.Exists(siteFile))
                 throw new SmsException("The site server " + server + " cannot be reached.");
             Site = XDocument.Load(siteFile);
+        }
+
+        public void Dispose()
+        {
+            Site = null;
         }
 
         public IResultObject GetInstance(string objectPath)
