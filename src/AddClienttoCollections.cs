@@ -36,8 +36,7 @@ namespace SCCM_Client_Injector
             string wqlQuery = "SELECT ResourceId FROM SMS_R_System WHERE NetbiosName ='" + EscapeWql(Client) + "'";
             IResultObject queryResults = connection.QueryProcessor.ExecuteQuery(wqlQuery);
 
-            var temp = queryResults;
-            foreach (IResultObject t in temp)
+            foreach (IResultObject t in queryResults)
             {
                 // With several matches the last row read wins; with none, 0 is returned, which
                 // callers treat as not found.
@@ -56,9 +55,8 @@ namespace SCCM_Client_Injector
                     string wqlQuery = "SELECT * FROM SMS_Collection Where Name ='" + EscapeWql(s) + "'";
                     IResultObject queryCollection = connection.QueryProcessor.ExecuteQuery(wqlQuery);
 
-                    var temp = queryCollection;
                     // A name may match several collections; the rule is added to each of them.
-                    foreach (IResultObject q in temp)
+                    foreach (IResultObject q in queryCollection)
                     {
                         var collectionID = q["CollectionID"].StringValue;
                         IResultObject collection = connection.GetInstance("SMS_Collection.CollectionID='" + EscapeWql(collectionID) + "'");

@@ -44,12 +44,11 @@ namespace SCCM_Client_Injector
                //Import the Client
                try
                {
-                   string SMBIOSGUID=null;
                    Dictionary<string, object> importMachineEntryParams = new Dictionary<string, object>();
                    importMachineEntryParams.Add("NetbiosName", Client);
                    // SMBIOSGUID is passed as null, so the import identifies the machine only by
                    // name and MAC address.
-                   importMachineEntryParams.Add("SMBIOSGUID", SMBIOSGUID);
+                   importMachineEntryParams.Add("SMBIOSGUID", null);
                    importMachineEntryParams.Add("MACAddress", MACAddress);
 
                    // With false, a name clash on the server fails rather than replacing the

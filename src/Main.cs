@@ -646,22 +646,19 @@ namespace SCCM_Client_Injector
                     // stand.
                     if (radioButtonStartsWith.Checked)
                     {
-                        string FilterType = "StartsWith";
-                        loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, FilterType);
+                        loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, "StartsWith");
                     }
                     else
                     {
                         if (radioButtonContains.Checked)
                         {
-                            string FilterType = "Contains";
-                            loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, FilterType);
+                            loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, "Contains");
                         }
                         else
                         {
                             if (radioButtonIsExactly.Checked)
                             {
-                                string FilterType = "IsExactly";
-                                loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, FilterType);
+                                loadCollections.ListCollectionsWithFilter(checkListBoxCollections, selectedFilter, "IsExactly");
                             }
                         }
                     }
