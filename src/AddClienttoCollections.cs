@@ -36,11 +36,11 @@ namespace SCCM_Client_Injector
             string wqlQuery = "SELECT ResourceId FROM SMS_R_System WHERE NetbiosName ='" + EscapeWql(Client) + "'";
             IResultObject queryResults = connection.QueryProcessor.ExecuteQuery(wqlQuery);
 
-            foreach (IResultObject t in queryResults)
+            foreach (IResultObject resource in queryResults)
             {
                 // With several matches the last row read wins; with none, 0 is returned, which
                 // callers treat as not found.
-                ResourceID = t["ResourceID"].IntegerValue;
+                ResourceID = resource["ResourceID"].IntegerValue;
             }
             return ResourceID;
         }
@@ -56,9 +56,9 @@ namespace SCCM_Client_Injector
                     IResultObject queryCollection = connection.QueryProcessor.ExecuteQuery(wqlQuery);
 
                     // A name may match several collections; the rule is added to each of them.
-                    foreach (IResultObject q in queryCollection)
+                    foreach (IResultObject Collection in queryCollection)
                     {
-                        var collectionID = q["CollectionID"].StringValue;
+                        var collectionID = Collection["CollectionID"].StringValue;
                         IResultObject collection = connection.GetInstance("SMS_Collection.CollectionID='" + EscapeWql(collectionID) + "'");
 
                         // This code creates the rule.  

@@ -63,10 +63,10 @@ namespace SCCM_Client_Injector
                          Dictionary<string, object> inParams = new Dictionary<string, object>();
                          inParams.Add("collectionRule", collectionRule);
                          collection.ExecuteMethod("DeleteMemberShipRule", inParams);
-                         Dictionary<string, object> outParamsEx = new Dictionary<string, object>();
+                         Dictionary<string, object> refreshParams = new Dictionary<string, object>();
                          // Only the changed collection is refreshed, not the collections under it.
-                         outParamsEx.Add("IncludeSubCollections", false);
-                         collection.ExecuteMethod("RequestRefresh", outParamsEx);
+                         refreshParams.Add("IncludeSubCollections", false);
+                         collection.ExecuteMethod("RequestRefresh", refreshParams);
 
                      }
 

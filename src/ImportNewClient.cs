@@ -64,20 +64,20 @@ namespace SCCM_Client_Injector
                        //Refreshing only collection SMS00001
 
                        IResultObject collection = connection.GetInstance("SMS_Collection.collectionId='SMS00001'");
-                       Dictionary<string, object> outParamsEx = new Dictionary<string, object>();
-                       outParamsEx.Add("IncludeSubCollections", false);
-                       collection.ExecuteMethod("RequestRefresh", outParamsEx);
+                       Dictionary<string, object> refreshParams = new Dictionary<string, object>();
+                       refreshParams.Add("IncludeSubCollections", false);
+                       collection.ExecuteMethod("RequestRefresh", refreshParams);
 
                    }
                    else { 
                       //Refreshing all collections
 
-                      IResultObject collection2 = connection.GetInstance("SMS_Collection.collectionId='COLLROOT'");
-                      Dictionary<string, object> outParamsEx2 = new Dictionary<string, object>();
+                      IResultObject collection = connection.GetInstance("SMS_Collection.collectionId='COLLROOT'");
+                      Dictionary<string, object> refreshParams = new Dictionary<string, object>();
                       // Refreshing from COLLROOT with subcollections included reaches every
                       // collection in the hierarchy.
-                      outParamsEx2.Add("IncludeSubCollections", true);
-                      collection2.ExecuteMethod("RequestRefresh", outParamsEx2);
+                      refreshParams.Add("IncludeSubCollections", true);
+                      collection.ExecuteMethod("RequestRefresh", refreshParams);
 
                    }
 

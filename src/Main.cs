@@ -733,21 +733,21 @@ namespace SCCM_Client_Injector
                 MACAddress = MACAddress.Replace("-", ":");
 
                 // The checkbox state is passed on as the string "yes" or "no", not as a bool.
-                string checkBoxUpdatedCollectionmemberships;
+                string RefreshAllCollections;
                 if (checkBoxUpdateallCollectionmembershipsaftertheClientImport.Checked)
                 {
-                    checkBoxUpdatedCollectionmemberships = "yes";
+                    RefreshAllCollections = "yes";
 
                 }
                 else
                 {
-                    checkBoxUpdatedCollectionmemberships = "no";
+                    RefreshAllCollections = "no";
                 }
 
                 if (ClientName != "" && MACAddress != "")
                 {
                     ImportNewClient importNewClient = new ImportNewClient(WMIConnection);
-                    importNewClient.ImportClient(ClientName, MACAddress, textBoxMACAddress, checkBoxUpdatedCollectionmemberships);
+                    importNewClient.ImportClient(ClientName, MACAddress, textBoxMACAddress, RefreshAllCollections);
                 }
                 else
                 {
