@@ -542,12 +542,12 @@ namespace SCCM_Client_Injector
             toolsKey.Close();
        
             WMIConnect wmiConnect = new WMIConnect();
-            // userName and password are never assigned in this form, so they are always empty
-            // strings here.
             if (WMIConnection != null)
             {
                 WMIConnection.Dispose();
             }
+            // userName and password are never assigned in this form, so they are always empty
+            // strings here.
             WMIConnection = wmiConnect.Connect(computer, userName, password);
 
             // A null result means the connection failed. All action buttons then keep their
